@@ -351,8 +351,11 @@ namespace Varwin
         }
         public LogicOfScene119()
         {
-            
-
+            igra_nachata = new LogicVariable(this);
+            vremya = new LogicVariable(this);
+            upal = new LogicVariable(this);
+            vrashchenie = new LogicVariable(this);
+            tochka = new LogicVariable(this);
         }
 
         protected override void Events()

@@ -255,7 +255,12 @@ namespace Varwin
 
             logger.Log("8s|/#H|/u_S4gy?c.2E9");
             // Setting the flag starts the countdown, the stopping of models and the loss check
-            // together. Sound 86 plays for ten seconds and then stops.
+            // together. Sound 86 plays for ten seconds and then stops. A round that has ended left the
+            // clock at 0, so a new round starts it at 60 again.
+            if (!VCompare.NotEmpty(igra_nachata.Value))
+            {
+                vremya.Value = 60;
+            }
             igra_nachata.Value = true;
 
             logger.Log("A?6#pBs|UxU(1dj25`G)");

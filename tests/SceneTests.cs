@@ -85,7 +85,7 @@ public class SceneTests
     public void SetUpTurnsTheModelsOneAfterAnotherThenMovesThemOneAtATime()
     {
         var starts = Scene.Models.Select(id => Of(id).position).ToArray();
-        var points = Enumerable.Range(150, 6).Select(id => scene.Model(id).GameObject.transform.position).ToArray();
+        var points = Enumerable.Range(150, 6).Select(id => Of(id).position).ToArray();
         bool AtStart(int index) => Of(Scene.Models[index]).position == starts[index];
         Run(0.2);
         Assert.InRange(Of(84).eulerAngles.X, 1, 29);
